@@ -2,6 +2,12 @@ using UnityEngine;
 
 public class AudioManager : MonoBehaviour {
 
+	// Clips 0-8 and 10-12 are played by literal index from GuyScript.
+	public enum Clips {
+		ScoreAPoint = 9,
+		NewGameMode = 13
+	}
+
 	public static AudioManager Instance;
 	public AudioClip[] clips;
 	public AudioSource source;

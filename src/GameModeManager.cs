@@ -7,8 +7,6 @@ using UnityEngine;
 using System.Reflection.Emit;
 using System.Diagnostics.CodeAnalysis;
 
-using AssemblyCSharp;
-
 
 public class GameModeManager : MonoBehaviour {
     private const int POINTS_PER_ROUND = 6;

@@ -1,0 +1,67 @@
+using System;
+using XInputDotNetPure;
+using Xunit;
+using Ease = EaseFunctions.EaseFunction;
+
+public class EaseFunctionsTests
+{
+	[Fact]
+	public void CurvesPassTheirKnownPoints()
+	{
+		Assert.Equal(7.5f, EaseFunctions.ease(Ease.LINEAR, 5, 15, 0.25f), 4);
+		Assert.Equal(15f, EaseFunctions.ease(Ease.LINEAR, 5, 15, 2f), 4);
+		Assert.Equal(0.25f, EaseFunctions.ease(Ease.EASEINOUTCUBIC, 0, 4, 0.25f), 4);
+		Assert.Equal(2f, EaseFunctions.ease(Ease.EASEINOUTCUBIC, 0, 4, 0.5f), 4);
+		Assert.Equal(3.75f, EaseFunctions.ease(Ease.EASEINOUTCUBIC, 0, 4, 0.75f), 4);
+		Assert.Equal(0.75f, EaseFunctions.ease(Ease.EASEOUTBOUNCE, 0, 1, 1.5f / 2.75f), 4);
+		Assert.Equal(1f, EaseFunctions.ease(Ease.EASEOUTBOUNCE, 0, 1, 1f), 4);
+	}
+
+	[Fact]
+	public void AssertsThrowOnBadArguments()
+	{
+		Assert.Throws<Exception>(() => EaseFunctions.clamp(0.5f, 1, 0));
+		Assert.Throws<Exception>(() => EaseFunctions.ease(Ease.EASEINCIRCLE, 0, 1, -0.1f));
+		Assert.Throws<Exception>(() => EaseFunctions.easeInOutCirc(0, 1, -0.1f));
+	}
+}
+
+public class InputManagerTests
+{
+	static void Pad(bool connected, ButtonState a)
+	{
+		GamePad.SetState(PlayerIndex.Four, new GamePadState(connected,
+			new GamePadButtons(a, ButtonState.Released, ButtonState.Released, ButtonState.Released), new GamePadThumbSticks()));
+		InputManager.Update();
+	}
+
+	[Fact]
+	public void PressIsSeenOnceAndHeldUntilReleased()
+	{
+		Pad(true, ButtonState.Released);
+		Pad(true, ButtonState.Pressed);
+		Assert.True(InputManager.KeyPressed(InputManager.Key.A, 3));
+		Pad(true, ButtonState.Pressed);
+		Assert.False(InputManager.KeyPressed(InputManager.Key.A, 3));
+		Assert.True(InputManager.KeyDown(InputManager.Key.A, 3));
+		Pad(true, ButtonState.Released);
+		Assert.False(InputManager.KeyDown(InputManager.Key.A, 3));
+	}
+
+	[Fact]
+	public void DisconnectedPadKeepsItsLastState()
+	{
+		Pad(true, ButtonState.Pressed);
+		Pad(false, ButtonState.Released);
+		Assert.True(InputManager.KeyDown(InputManager.Key.A, 3));
+		Assert.True(InputManager.GetState(3).IsConnected);
+	}
+
+	[Fact]
+	public void UnknownKeyThrows()
+	{
+		Pad(true, ButtonState.Released);
+		Assert.Throws<ArgumentOutOfRangeException>(() => InputManager.KeyPressed((InputManager.Key)7, 3));
+		Assert.Throws<ArgumentOutOfRangeException>(() => InputManager.KeyDown((InputManager.Key)7, 3));
+	}
+}
