@@ -113,6 +113,9 @@ public static class Scenes
 			script.Owner = i;
 			script.bodyTexture = new Texture { name = Colours[i] };
 			script.ButsFreezeTime = 0.1f;
+			// Tuned so that a punched guy (7 up) is back down within the 6 s kill credit.
+			script.Gravity = 0.1f;
+			script.TerminalVelocity = 6;
 			script.ButsParticle = buts;
 			script.ding = ding;
 			script.PickupCollectSFX = pickup;

@@ -594,7 +594,7 @@ public class GuyScript : MonoBehaviour
 
 		bool IsJumpButtonPressed()
 		{
-				return InputManager.KeyDown(InputManager.Key.A, Owner) ||
+				return InputManager.KeyPressed(InputManager.Key.A, Owner) ||
 				       (Owner == KEYBOARD_OWNER && Input.GetKeyDown(KeyCode.Space));
 		}
 

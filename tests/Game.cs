@@ -1,6 +1,7 @@
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using XInputDotNetPure;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -8,7 +9,12 @@ using Xunit;
 /// <summary>Builds the example's "main" scene and steps frames with keys held.</summary>
 static class Game
 {
-	public static void Start(int seed = 1) { Program.Start(seed); }
+	public static void Start(int seed = 1)
+	{
+		for (int n = 0; n < 4; n++) Pad(n, 0, 0);
+		Program.Start(seed);
+		Step(1);
+	}
 
 	public static void Step(int frames, params KeyCode[] keys)
 	{
@@ -21,6 +27,29 @@ static class Game
 	{
 		MethodInfo next = typeof(GameModeManager).GetMethod("newGameMode", BindingFlags.Instance | BindingFlags.NonPublic);
 		while (Field(GameModeManager.Instance, "CurrentGameMode").ToString() != mode) next.Invoke(GameModeManager.Instance, null);
+	}
+
+	public static GuyScript Guy(int owner) { return Get<GuyScript>("Guy" + owner); }
+
+	public static void Place(int owner, float x, float y, float z) { Guy(owner).transform.position = new Vector3(x, y, z); }
+
+	public static Vector3 Velocity(int owner) { return (Vector3)Field(Guy(owner), "velocity"); }
+
+	/// <summary>Pad n's state from now on: its left stick and the buttons held.</summary>
+	public static void Pad(int n, float x, float y, string buttons = "")
+	{
+		System.Func<char, ButtonState> held = b => buttons.Contains(b) ? ButtonState.Pressed : ButtonState.Released;
+		GamePad.SetState((PlayerIndex)n, new GamePadState(true, new GamePadButtons(held('A'), held('B'), held('X'), held('Y')),
+			new GamePadThumbSticks(new GamePadThumbSticks.StickValue(x, y), new GamePadThumbSticks.StickValue(0, 0))));
+	}
+
+	/// <summary>Loads a flat map of floor tiles in place of the levels, and lets it settle.</summary>
+	public static void Flat()
+	{
+		WorldLoader loader = Get<WorldLoader>("WorldLoader");
+		loader.levelToLoads = new[] { new TextAsset(string.Join("\n", Enumerable.Repeat(new string('x', 20), 20))) { name = "Flat" } };
+		loader.GetType().GetMethod("NextLevel", BindingFlags.Instance | BindingFlags.NonPublic, new System.Type[0]).Invoke(loader, null);
+		Step(100);
 	}
 
 	public static T Get<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }

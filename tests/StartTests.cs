@@ -32,7 +32,6 @@ public class StartTests
 	public void FirstStepLoadsALevelAndShowsOnlyItsFlag()
 	{
 		Game.Start(2);
-		Game.Step(1);
 		string level = Game.Shown();
 		string[] map = Map(level);
 		for (int z = 0; z < 20; z++)
