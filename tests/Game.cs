@@ -12,6 +12,7 @@ static class Game
 	public static void Start(int seed = 1)
 	{
 		for (int n = 0; n < 4; n++) Pad(n, 0, 0);
+		WinnerData.Winner = -1;
 		Program.Start(seed);
 		Step(1);
 	}

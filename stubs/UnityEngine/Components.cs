@@ -61,9 +61,9 @@ namespace UnityEngine
 	{
 		public string name;
 		public float speed = 1;
-		public float length;
 		public float time;
-		public WrapMode wrapMode;
+		internal float length;
+		internal WrapMode wrapMode;
 		internal bool playing;
 	}
 

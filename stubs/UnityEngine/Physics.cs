@@ -20,9 +20,8 @@ namespace UnityEngine
 	public class SphereCollider : Collider
 	{
 		public float radius = 0.5f;
-		public Vector3 center;
 
-		internal Vector3 Centre { get { return transform.TransformPoint(center); } }
+		internal Vector3 Centre { get { return transform.position; } }
 		internal float WorldRadius { get { Vector3 s = transform.lossyScale; return radius * Math.Max(Math.Abs(s.x), Math.Max(Math.Abs(s.y), Math.Abs(s.z))); } }
 		public override Bounds bounds { get { return new Bounds(Centre, Vector3.one * (2 * WorldRadius)); } }
 
@@ -98,7 +97,6 @@ namespace UnityEngine
 		public Vector3 point;
 		/// <summary>Points from the other collider toward the one that receives the contact.</summary>
 		public Vector3 normal;
-		public Collider thisCollider;
 		public Collider otherCollider;
 	}
 
@@ -111,7 +109,6 @@ namespace UnityEngine
 	{
 		public Collider collider;
 		public float distance;
-		public Vector3 point;
 	}
 
 	public static class Physics
@@ -133,7 +130,7 @@ namespace UnityEngine
 			foreach (Collider c in Solid()) {
 				float? t = c.Enter(origin, direction);
 				if (t.HasValue && t.Value <= maxDistance)
-					hits.Add(new RaycastHit { collider = c, distance = t.Value, point = origin + direction * t.Value });
+					hits.Add(new RaycastHit { collider = c, distance = t.Value });
 			}
 			return hits.OrderBy(h => h.distance).ToArray();
 		}
@@ -157,7 +154,7 @@ namespace UnityEngine
 				ContactPoint? seen = Touch(b, a, out depth);
 				if (seen == null) return null;
 				Vector3 n = seen.Value.normal;
-				return new ContactPoint { point = sb.Centre - n * sb.WorldRadius, normal = -n, thisCollider = a, otherCollider = b };
+				return new ContactPoint { point = sb.Centre - n * sb.WorldRadius, normal = -n, otherCollider = b };
 			}
 			if (sa != null && sb != null) {
 				Vector3 d = sa.Centre - sb.Centre;
@@ -165,7 +162,7 @@ namespace UnityEngine
 				if (d.magnitude >= reach) return null;
 				depth = reach - d.magnitude;
 				Vector3 normal = d.magnitude > 1e-6f ? d.normalized : Vector3.up;
-				return new ContactPoint { point = sb.Centre + normal * sb.WorldRadius, normal = normal, thisCollider = a, otherCollider = b };
+				return new ContactPoint { point = sb.Centre + normal * sb.WorldRadius, normal = normal, otherCollider = b };
 			}
 			if (sa != null) {
 				Vector3 c = sa.Centre, q = b.ClosestPoint(c), normal = c - q;
@@ -178,7 +175,7 @@ namespace UnityEngine
 					dist = -inside;
 				}
 				depth = sa.WorldRadius - dist;
-				return new ContactPoint { point = q, normal = normal.normalized, thisCollider = a, otherCollider = b };
+				return new ContactPoint { point = q, normal = normal.normalized, otherCollider = b };
 			}
 			Bounds ba = a.bounds, bb = b.bounds;
 			Vector3 overlap = new Vector3(
@@ -190,7 +187,7 @@ namespace UnityEngine
 			Vector3 axis = overlap.x <= overlap.y && overlap.x <= overlap.z ? new Vector3(away.x < 0 ? -1 : 1, 0, 0)
 				: overlap.y <= overlap.z ? new Vector3(0, away.y < 0 ? -1 : 1, 0) : new Vector3(0, 0, away.z < 0 ? -1 : 1);
 			depth = Math.Min(overlap.x, Math.Min(overlap.y, overlap.z));
-			return new ContactPoint { point = b.ClosestPoint(ba.center), normal = axis, thisCollider = a, otherCollider = b };
+			return new ContactPoint { point = b.ClosestPoint(ba.center), normal = axis, otherCollider = b };
 		}
 
 		/// <summary>The outward normal of the box face nearest to p inside it, and p's distance to that face.</summary>
