@@ -233,13 +233,13 @@ namespace UnityEngine
 						}
 						continue;
 					}
+					ContactPoint other = Touch(b, a, out _).Value;
 					Vector3 n = seen.Value.normal;
 					PushOut(bodies[i], n, bodies[j] != null && !bodies[j].isKinematic ? depth / 2 : depth);
 					PushOut(bodies[j], -n, !bodies[i].isKinematic ? depth / 2 : depth);
 					string message = began ? "OnCollisionEnter" : "OnCollisionStay";
 					Engine.Send(a.gameObject, message, new Collision { contacts = new[] { seen.Value } });
-					ContactPoint? other = Touch(b, a, out depth);
-					if (other != null) Engine.Send(b.gameObject, message, new Collision { contacts = new[] { other.Value } });
+					Engine.Send(b.gameObject, message, new Collision { contacts = new[] { other } });
 				}
 			}
 			foreach ((Collider a, Collider b) in before.Where(p => !now.Contains(p) && (p.Item1.isTrigger || p.Item2.isTrigger))) {
