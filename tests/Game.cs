@@ -58,7 +58,7 @@ static class Game
 	/// <summary>The name of the level whose flag is shown.</summary>
 	public static string Shown()
 	{
-		return Enumerable.Range(0, 20).Select(GameObject.Find("FLAGS").transform.GetChild).First(f => f.gameObject.activeSelf).name;
+		return GameObject.Find("FLAGS").transform.Cast<Transform>().First(f => f.gameObject.activeSelf).name;
 	}
 
 	/// <summary>A private field of a script, read as the frame loop left it.</summary>

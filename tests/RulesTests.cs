@@ -28,31 +28,32 @@ public class EaseFunctionsTests
 
 public class InputManagerTests
 {
-	static void Pad(bool connected, ButtonState a)
+	/// <summary>Pad 3 holds A or not, and the manager polls it.</summary>
+	static void Pad(bool a)
 	{
-		GamePad.SetState(PlayerIndex.Four, new GamePadState(connected,
-			new GamePadButtons(a, ButtonState.Released, ButtonState.Released, ButtonState.Released), new GamePadThumbSticks()));
+		Game.Pad(3, 0, 0, a ? "A" : "");
 		InputManager.Update();
 	}
 
 	[Fact]
 	public void PressIsSeenOnceAndHeldUntilReleased()
 	{
-		Pad(true, ButtonState.Released);
-		Pad(true, ButtonState.Pressed);
+		Pad(false);
+		Pad(true);
 		Assert.True(InputManager.KeyPressed(InputManager.Key.A, 3));
-		Pad(true, ButtonState.Pressed);
+		Pad(true);
 		Assert.False(InputManager.KeyPressed(InputManager.Key.A, 3));
 		Assert.True(InputManager.KeyDown(InputManager.Key.A, 3));
-		Pad(true, ButtonState.Released);
+		Pad(false);
 		Assert.False(InputManager.KeyDown(InputManager.Key.A, 3));
 	}
 
 	[Fact]
 	public void DisconnectedPadKeepsItsLastState()
 	{
-		Pad(true, ButtonState.Pressed);
-		Pad(false, ButtonState.Released);
+		Pad(true);
+		GamePad.SetState(PlayerIndex.Four, new GamePadState());
+		InputManager.Update();
 		Assert.True(InputManager.KeyDown(InputManager.Key.A, 3));
 		Assert.True(InputManager.GetState(3).IsConnected);
 	}
@@ -60,7 +61,7 @@ public class InputManagerTests
 	[Fact]
 	public void UnknownKeyThrows()
 	{
-		Pad(true, ButtonState.Released);
+		Pad(false);
 		Assert.Throws<ArgumentOutOfRangeException>(() => InputManager.KeyPressed((InputManager.Key)7, 3));
 		Assert.Throws<ArgumentOutOfRangeException>(() => InputManager.KeyDown((InputManager.Key)7, 3));
 	}
