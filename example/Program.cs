@@ -57,14 +57,26 @@ public static class Program
 			Engine.Hold(keys);
 			foreach (int n in pads) {
 				float[] s = sticks.TryGetValue(n, out float[] v) ? v : new float[2];
-				Func<char, ButtonState> state = b => buttons[n].Contains(b) ? ButtonState.Pressed : ButtonState.Released;
-				GamePad.SetState((PlayerIndex)n, new GamePadState(true,
-					new GamePadButtons(state('A'), state('B'), state('X'), state('Y')),
-					new GamePadThumbSticks(new GamePadThumbSticks.StickValue(s[0], s[1]), new GamePadThumbSticks.StickValue(0, 0))));
+				Pad(n, s[0], s[1], buttons[n]);
 			}
 			for (int i = 0; i < frames; i++) Engine.Frame();
 			Console.WriteLine(Status());
 		}
+	}
+
+	/// <summary>Pad n is connected from now on, its left stick at (x, y) and the buttons named in held pressed.</summary>
+	public static void Pad(int n, float x, float y, string held)
+	{
+		Func<char, ButtonState> state = b => held.Contains(b) ? ButtonState.Pressed : ButtonState.Released;
+		GamePad.SetState((PlayerIndex)n, new GamePadState(true,
+			new GamePadButtons(state('A'), state('B'), state('X'), state('Y')),
+			new GamePadThumbSticks(new GamePadThumbSticks.StickValue(x, y), new GamePadThumbSticks.StickValue(0, 0))));
+	}
+
+	/// <summary>The name of the level whose flag is shown, or "-".</summary>
+	public static string ShownLevel()
+	{
+		return GameObject.Find("FLAGS").transform.Cast<Transform>().Where(f => f.gameObject.activeSelf).Select(f => f.name).FirstOrDefault() ?? "-";
 	}
 
 	static string Status()
@@ -72,9 +84,7 @@ public static class Program
 		string time = Time.time.ToString("0.00", Invariant);
 		if (Engine.SceneName == "winning")
 			return time + " winning sprite=" + GameObject.Find("Winner").GetComponent<Image>().sprite.name;
-		Transform flags = GameObject.Find("FLAGS").transform;
-		string level = Enumerable.Range(0, flags.childCount).Select(flags.GetChild).Where(f => f.gameObject.activeSelf).Select(f => f.name).FirstOrDefault() ?? "-";
 		string guys = string.Join(" ", Enumerable.Range(0, 4).Select(i => GameObject.Find("Guy" + i).transform.position));
-		return time + " main level=" + level + " scores=" + string.Join(",", GameModeManager.Instance.Scores) + " guys=" + guys;
+		return time + " main level=" + ShownLevel() + " scores=" + string.Join(",", GameModeManager.Instance.Scores) + " guys=" + guys;
 	}
 }

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using XInputDotNetPure;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -11,7 +10,7 @@ static class Game
 {
 	public static void Start(int seed = 1)
 	{
-		for (int n = 0; n < 4; n++) Pad(n, 0, 0);
+		for (int n = 0; n < 4; n++) Program.Pad(n, 0, 0, "");
 		WinnerData.Winner = -1;
 		Program.Start(seed);
 		Step(1);
@@ -36,14 +35,6 @@ static class Game
 
 	public static Vector3 Velocity(int owner) { return (Vector3)Field(Guy(owner), "velocity"); }
 
-	/// <summary>Pad n's state from now on: its left stick and the buttons held.</summary>
-	public static void Pad(int n, float x, float y, string buttons = "")
-	{
-		System.Func<char, ButtonState> held = b => buttons.Contains(b) ? ButtonState.Pressed : ButtonState.Released;
-		GamePad.SetState((PlayerIndex)n, new GamePadState(true, new GamePadButtons(held('A'), held('B'), held('X'), held('Y')),
-			new GamePadThumbSticks(new GamePadThumbSticks.StickValue(x, y), new GamePadThumbSticks.StickValue(0, 0))));
-	}
-
 	/// <summary>Loads a flat map of floor tiles in place of the levels, and lets it settle.</summary>
 	public static void Flat()
 	{
@@ -54,12 +45,6 @@ static class Game
 	}
 
 	public static T Get<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }
-
-	/// <summary>The name of the level whose flag is shown.</summary>
-	public static string Shown()
-	{
-		return GameObject.Find("FLAGS").transform.Cast<Transform>().First(f => f.gameObject.activeSelf).name;
-	}
 
 	/// <summary>A private field of a script, read as the frame loop left it.</summary>
 	public static object Field(object script, string name)

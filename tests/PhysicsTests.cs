@@ -25,7 +25,7 @@ public class PhysicsTests
 		Place(0, 5, 0.6f, 5);
 		foreach (Tile wall in UnityEngine.Object.FindObjectsOfType<Tile>().Where(t => t.transform.position.x == 4)) wall.targetHeight = 1;
 		Step(100);
-		Pad(0, 0, 0);
+		Program.Pad(0, 0, 0, "");
 		Step(90, KeyCode.UpArrow, KeyCode.RightArrow);
 		Vector3 sliding = Guy(0).transform.position;
 		Assert.Equal(4.51f, sliding.x, 2);
@@ -47,7 +47,7 @@ public class PhysicsTests
 	{
 		Start();
 		Flat();
-		Pad(1, 0, 0, "A");
+		Program.Pad(1, 0, 0, "A");
 		Step(20);
 		Assert.True(Guy(1).transform.position.y > 1);
 		Step(280);
@@ -167,7 +167,7 @@ public class PhysicsTests
 		Start();
 		Mode("KotH");
 		Step(120);
-		Assert.Equal("KOH_Hill", Shown());
+		Assert.Equal("KOH_Hill", Program.ShownLevel());
 		Place(3, 4.75f, 2, 4.75f);
 		Step(200);
 		Assert.InRange(Score(3), 1, 3);
@@ -185,7 +185,7 @@ public class PhysicsTests
 		Start();
 		Mode("Fussball");
 		Step(120);
-		Assert.Equal("FB_Pitch", Shown());
+		Assert.Equal("FB_Pitch", Program.ShownLevel());
 		var teams = (System.Collections.Generic.List<System.Collections.Generic.List<int>>)Field(GameModeManager.Instance, "fussballTeams");
 		GameObject ball = GameObject.FindGameObjectsWithTag("ball").Single();
 		ball.transform.position = new Vector3(4.75f, 1, 0);
@@ -232,8 +232,8 @@ public class PhysicsTests
 			string next = Field(GameModeManager.Instance, "CurrentGameMode").ToString();
 			Assert.NotEqual(mode, next);
 			Step(2);
-			if (next == "KotH") Assert.StartsWith("KOH_", Shown());
-			if (next == "Fussball") Assert.StartsWith("FB_", Shown());
+			if (next == "KotH") Assert.StartsWith("KOH_", Program.ShownLevel());
+			if (next == "Fussball") Assert.StartsWith("FB_", Program.ShownLevel());
 			mode = next;
 		}
 	}

@@ -31,7 +31,7 @@ public class InputManagerTests
 	/// <summary>Pad 3 holds A or not, and the manager polls it.</summary>
 	static void Pad(bool a)
 	{
-		Game.Pad(3, 0, 0, a ? "A" : "");
+		Program.Pad(3, 0, 0, a ? "A" : "");
 		InputManager.Update();
 	}
 

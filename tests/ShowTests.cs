@@ -185,7 +185,7 @@ public class ShowTests
 
 		Transform light = Guy(1).transform.Find("Light");
 		Vector3 held = light.forward;
-		Pad(1, 0, 1);
+		Program.Pad(1, 0, 1, "");
 		Step(30);
 		Assert.True(Vector3.Angle(Guy(1).transform.forward, held) > 10);
 		Assert.True(Vector3.Angle(light.forward, held) < 0.01f);

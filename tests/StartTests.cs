@@ -32,7 +32,7 @@ public class StartTests
 	public void FirstStepLoadsALevelAndShowsOnlyItsFlag()
 	{
 		Game.Start(2);
-		string level = Game.Shown();
+		string level = Program.ShownLevel();
 		string[] map = Map(level);
 		for (int z = 0; z < 20; z++)
 			for (int x = 0; x < 20; x++)
@@ -84,7 +84,7 @@ public class StartTests
 		Game.Step(1);
 		Request("NOPE", "NOPE");
 		Game.Step(1);
-		Assert.Contains(Game.Shown(), new[] { "Arena", "KOH_Hill", "FB_Pitch" });
+		Assert.Contains(Program.ShownLevel(), new[] { "Arena", "KOH_Hill", "FB_Pitch" });
 	}
 
 	[Fact]
