@@ -188,6 +188,7 @@ public class PhysicsTests
 		Assert.Equal("FB_Pitch", Program.ShownLevel());
 		var teams = (System.Collections.Generic.List<System.Collections.Generic.List<int>>)Field(GameModeManager.Instance, "fussballTeams");
 		GameObject ball = GameObject.FindGameObjectsWithTag("ball").Single();
+		Assert.True((ball.transform.position - new Vector3(5, 0.75f, 5)).magnitude < 0.02f);
 		ball.transform.position = new Vector3(4.75f, 1, 0);
 		Step(60);
 		Assert.All(teams[1], p => Assert.Equal(1, Score(p)));

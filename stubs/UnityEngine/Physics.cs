@@ -218,8 +218,11 @@ namespace UnityEngine
 			HashSet<(Collider, Collider)> before = Scene.Current.touching, now = new HashSet<(Collider, Collider)>();
 			for (int i = 0; i < colliders.Length; i++) {
 				if (bodies[i] == null) continue;
-				for (int j = 0; j < colliders.Length; j++) {
-					if (j == i || (bodies[j] != null && j < i) || colliders[j].gameObject == colliders[i].gameObject || !Near(boxes[i], boxes[j])) continue;
+				// The deepest contact goes first, so that a body pushed out of the floor under it
+				// no longer touches the edges of the boxes beside it.
+				IEnumerable<int> others = Enumerable.Range(0, colliders.Length).Where(j => j != i && (bodies[j] == null || j > i)
+					&& colliders[j].gameObject != colliders[i].gameObject && Near(boxes[i], boxes[j]));
+				foreach (int j in others.OrderByDescending(j => { Touch(colliders[i], colliders[j], out float deep); return deep; }).ToList()) {
 					Collider a = colliders[i], b = colliders[j];
 					ContactPoint? seen = Touch(a, b, out float depth);
 					if (seen == null) continue;
