@@ -37,17 +37,17 @@ public class ShowTests
 		GameModeManager.Instance.OnPlayerKilled(2, 0);
 		GameModeManager.Instance.OnPlayerKilled(1, 0);
 		Assert.Equal(2, WinnerData.Winner);
-		Step(115);
+		Step(119);
 		Assert.Equal("main", Engine.SceneName);
-		Step(10);
+		Step(1);
 		Assert.Equal("winning", Engine.SceneName);
 		Assert.Equal("blue", Get<Image>("Winner").sprite.name);
 		Step(30);
 		Step(1, KeyCode.Space);
-		Step(1);
 		Assert.Equal("main", Engine.SceneName);
 		Assert.Equal(-1, WinnerData.Winner);
 		Assert.Equal(new[] { 0, 0, 0, 0 }, Scores);
+		Assert.Equal("-", Program.ShownLevel());
 	}
 
 	[Fact]
