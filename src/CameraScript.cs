@@ -79,8 +79,8 @@ public class CameraScript : MonoBehaviour {
 		// Mean player position, flattened onto the ground plane.
 		average.y = 0;
 		// Closes 10% of the remaining gap each frame; e.g. a gap of 10 becomes 9, then 8.1, so the
-		// aim lags and stays smooth.
-		lookAt = lookAt + ((average - lookAt) * 0.1f);
+		// aim lags and stays smooth. With no players there is no mean, and the aim stays.
+		if(guys.Length > 0) lookAt = lookAt + ((average - lookAt) * 0.1f);
 
 		// While a zoom step is running, no new step is chosen.
 		if(timer < 1) {

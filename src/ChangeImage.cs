@@ -15,7 +15,7 @@ public class ChangeImage : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		minwait -= Time.deltaTime;
-		if(Input.GetKey(KeyCode.Space)) {
+		if(minwait <= 0 && Input.GetKey(KeyCode.Space)) {
 			WinnerData.Winner = -1;
 			Application.LoadLevel("main");
 		}

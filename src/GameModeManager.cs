@@ -78,14 +78,14 @@ public class GameModeManager : MonoBehaviour {
             RaycastHit[] hits = Physics.RaycastAll(point, new Vector3(0, -1, 0), float.PositiveInfinity);
             foreach (var hit in hits) {
                 // The ray starts at height 100. Only a "tile" hit within 105 counts, which reaches
-                // ground down to about y = -5. Each hit overwrites foundGround, so the result
-                // depends on the last hit in the array.
+                // ground down to about y = -5. The first such hit is taken.
                 foundGround = hit.collider.tag == "tile" && hit.distance < 105.0f;
 
                 if (foundGround) {
                     // This puts the point half a unit above the tile surface. For example, a hit
                     // at distance 99.5 gives y = 1.0.
                     point.y -= hit.distance - 0.5f;
+                    break;
                 }
             }
 
@@ -367,9 +367,8 @@ public class GameModeManager : MonoBehaviour {
 
     // Scores a point if there's only one player at a time
     private void UpdateKingOfTheHill() {
-        // This counts down by the fixed step even though it runs from Update. How fast points come
-        // therefore follows the frame rate, not real time.
-        kothScoreTimer -= Time.fixedDeltaTime;
+        // This runs from Update, so it counts down by the frame's time.
+        kothScoreTimer -= Time.deltaTime;
         if (kothScoreTimer <= 0) {
             // The timer is reset before the check, so a contested or empty hill still waits a full
             // 1.5 s before the next chance to score.

@@ -46,6 +46,7 @@ public class GuyScript : MonoBehaviour
 
 		private Vector3 initialScale;
 		private bool jumpPressed;
+		private bool butsKeyPressed;
 		private int lastButser;
 		private GameObject model;
 
@@ -251,10 +252,16 @@ public class GuyScript : MonoBehaviour
 		// Update is called once per frame to get user input
 		public void Update()
 		{
-				// The press is latched here because Update can run several times between
-				// FixedUpdates; Jump consumes and clears it.
+				// Presses are latched here because Update can run several times between
+				// FixedUpdates, or none; Jump and Buts consume them and the step clears them.
+				// Buts also reads the punch key itself, so a press on a frame with a step
+				// lands in that step.
 				if (IsJumpButtonPressed()) {
 						jumpPressed = true;
+				}
+
+				if (Owner == KEYBOARD_OWNER && Input.GetKeyDown(KeyCode.Z)) {
+						butsKeyPressed = true;
 				}
 		}
 
@@ -279,6 +286,7 @@ public class GuyScript : MonoBehaviour
 				SlideOnWalls();
 				Jump();
 				Buts();
+				butsKeyPressed = false;
 
 				rigidbody.velocity = Vector3.zero;
 				// Velocity is in units per second and the step divides by a fixed 60, assuming a
@@ -425,7 +433,7 @@ public class GuyScript : MonoBehaviour
 				if (InputManager.KeyPressed(InputManager.Key.X, Owner) ||
 						InputManager.KeyPressed(InputManager.Key.B, Owner) ||
 						InputManager.KeyPressed(InputManager.Key.Y, Owner) ||
-						(Owner == KEYBOARD_OWNER && Input.GetKeyDown(KeyCode.Z))) {
+						(Owner == KEYBOARD_OWNER && (butsKeyPressed || Input.GetKeyDown(KeyCode.Z)))) {
 						butsCooldown = ButsCooldownTime;
 						var dir = butsDirection;
 						var worldCoordinates = transform.position +

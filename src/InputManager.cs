@@ -46,9 +46,11 @@ public static class InputManager
 		{
 				for (int i = 0; i < 4; i++) {
 						prevStates[i] = states[i];
-						// A disconnected pad keeps its last state rather than being cleared.
+						// A disconnected pad is cleared, so nothing it held stays held.
 						if (GamePad.GetState((PlayerIndex)i).IsConnected) {
 								states[i] = GamePad.GetState((PlayerIndex)i);
+						} else {
+								states[i] = new GamePadState();
 						}
 				}
 		}

@@ -78,6 +78,17 @@ public class PhysicsTests
 			Assert.Equal(before.x, Velocity(1).x, 3);
 			Step(16);
 		}
+		Step(60);
+		Time.fixedDeltaTime = 1 / 30f;
+		Step(2);
+		Place(1, 5.4f, 0.51f, 5);
+		Place(0, 5, 0.51f, 5);
+		Vector3 still = Velocity(1);
+		Step(1, KeyCode.Z);
+		Step(1);
+		Assert.Equal(3, Level(Velocity(1) - still).magnitude, 2);
+		Time.fixedDeltaTime = 1 / 60f;
+		Step(20);
 		Step(1, KeyCode.Z);
 		Step(5, KeyCode.UpArrow);
 		Assert.Equal(0, Level(Velocity(0)).magnitude, 3);

@@ -49,13 +49,13 @@ public class InputManagerTests
 	}
 
 	[Fact]
-	public void DisconnectedPadKeepsItsLastState()
+	public void DisconnectedPadReleasesWhatItHeld()
 	{
 		Pad(true);
 		GamePad.SetState(PlayerIndex.Four, new GamePadState());
 		InputManager.Update();
-		Assert.True(InputManager.KeyDown(InputManager.Key.A, 3));
-		Assert.True(InputManager.GetState(3).IsConnected);
+		Assert.False(InputManager.KeyDown(InputManager.Key.A, 3));
+		Assert.False(InputManager.GetState(3).IsConnected);
 	}
 
 	[Fact]

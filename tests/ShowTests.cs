@@ -42,7 +42,7 @@ public class ShowTests
 		Step(1);
 		Assert.Equal("winning", Engine.SceneName);
 		Assert.Equal("blue", Get<Image>("Winner").sprite.name);
-		Step(30);
+		Step(600);
 		Step(1, KeyCode.Space);
 		Assert.Equal("main", Engine.SceneName);
 		Assert.Equal(-1, WinnerData.Winner);
@@ -99,6 +99,13 @@ public class ShowTests
 		Assert.InRange(zoomedOut - zoomedIn, 1, 2);
 		Assert.Equal(0, (zoomedOut - zoomedIn) % 0.5f);
 		Assert.True(Camera.main.fieldOfView > zoomedIn + 4);
+
+		GuyScript[] guys = Enumerable.Range(0, 4).Select(Guy).ToArray();
+		foreach (GuyScript g in guys) g.gameObject.SetActive(false);
+		Step(1);
+		foreach (GuyScript g in guys) g.gameObject.SetActive(true);
+		Step(1);
+		Assert.False(float.IsNaN(((Vector3)Field(script, "lookAt")).x));
 	}
 
 	[Fact]
