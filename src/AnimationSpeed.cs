@@ -4,7 +4,7 @@ public class AnimationSpeed : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-		Animation a = GetComponent<Animation>() as Animation;
+		Animation a = GetComponent<Animation>();
 		// Every clip on this Animation plays at triple speed.
 		foreach (AnimationState state in a)
 		{

@@ -5,7 +5,7 @@ public class ChangeImage : MonoBehaviour {
 	
 	// Use this for initialization
 	void Start () {
-		UnityEngine.UI.Image img = GetComponent<UnityEngine.UI.Image>() as UnityEngine.UI.Image;
+		UnityEngine.UI.Image img = GetComponent<UnityEngine.UI.Image>();
 		// WinnerData.Winner indexes WinnerSprites directly, so it must be a valid index when this
 		// scene starts.
 		img.sprite = WinnerSprites[WinnerData.Winner];
