@@ -43,10 +43,8 @@ public class CameraScript : MonoBehaviour {
 		c.fieldOfView += 2;
 		GuyScript[] guys = FindObjectsOfType<GuyScript>();
 		bool must = false;
-		int i = 0;
 		foreach(GuyScript g in guys) {
 			must |= !(GeometryUtility.TestPlanesAABB(planes, g.transform.collider.bounds));
-			i++;
 		}
 		return !must;
 	}
@@ -58,10 +56,8 @@ public class CameraScript : MonoBehaviour {
 		Plane[] planes = GeometryUtility.CalculateFrustumPlanes(camera);
 		GuyScript[] guys = FindObjectsOfType<GuyScript>();
 		bool must = false;
-		int i = 0;
 		foreach(GuyScript g in guys) {
 			must |= !(GeometryUtility.TestPlanesAABB(planes, g.transform.collider.bounds));
-			i++;
 		}
 		return must;
 	}

@@ -341,9 +341,7 @@ public class GuyScript : MonoBehaviour
 						return; // We are just standing for a bit, to give that animationy look
 				}
 
-				var acceleration = new Vector2(0, 0);
-
-				acceleration = GetMoveJoystickPosition() * Acceleration;
+				var acceleration = GetMoveJoystickPosition() * Acceleration;
 
 				if (IsButsed()) {
 						acceleration *= ButsAccelerationModifier;
