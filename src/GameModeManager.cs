@@ -1,11 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Runtime.CompilerServices;
 using System.Linq;
 using UnityEngine;
-using System.Reflection.Emit;
-using System.Diagnostics.CodeAnalysis;
 
 
 public class GameModeManager : MonoBehaviour {
