@@ -14,10 +14,10 @@ public class CameraPicker : MonoBehaviour {
 	/// <summary>
 	/// Sets the active state on g and, recursively, on all its descendants.
 	/// </summary>
-	void DeactivateChildren(GameObject g, bool a) {
-		g.SetActive(a);
+	void DeactivateChildren(GameObject g, bool active) {
+		g.SetActive(active);
 		foreach(Transform h in g.transform) {
-			DeactivateChildren(h.gameObject, a);
+			DeactivateChildren(h.gameObject, active);
 		}
 	}
 	

@@ -152,7 +152,7 @@ public class GameModeManager : MonoBehaviour {
         }
     }
 
-    // Called by KotHScirpt when a player enters the hill hitbox
+    // Called by GuyScript when a player enters the hill hitbox
     internal void OnHillEnter(int Owner) {
         // Duplicates are skipped so that a player with several colliders still counts once toward
         // the single-occupant rule.
@@ -161,7 +161,7 @@ public class GameModeManager : MonoBehaviour {
         }
     }
 
-    // Called by KotHScirpt when a player exits the hill hitbox
+    // Called by GuyScript when a player exits the hill hitbox
     internal void OnHillExit(int Owner) {
         // RemoveAll clears every entry for the owner. Exiting when not on the hill does nothing.
         playersOnHill.RemoveAll(delegate(int i) { return i == Owner; });
@@ -174,10 +174,10 @@ public class GameModeManager : MonoBehaviour {
         }
     }
 
-    private void AddPoint(int killer) {
-        Scores[killer]++;
+    private void AddPoint(int player) {
+        Scores[player]++;
 
-        foreach (GuyScript g in Guys.Where<GuyScript>(g => g.Owner == killer)) {
+        foreach (GuyScript g in Guys.Where<GuyScript>(g => g.Owner == player)) {
             g.GainedPoint();
         }
 
@@ -191,8 +191,8 @@ public class GameModeManager : MonoBehaviour {
         // Reaching 25 points wins. The check on Winner == -1 means only the first player to get
         // there is recorded and only one level load is started, even if more points arrive during
         // the two-second wait.
-        if (Scores[killer] >= 25 && WinnerData.Winner == -1) {
-            WinnerData.Winner = killer;
+        if (Scores[player] >= 25 && WinnerData.Winner == -1) {
+            WinnerData.Winner = player;
             StartCoroutine(waitAndChange());
         }
 

@@ -52,11 +52,11 @@ public class WorldLoader : MonoBehaviour
         foreach (var levelCharLine in levelAllLines)
         {
             var charLine = levelCharLine.ToLower();
-            foreach (var charTileIndex in charLine)
+            foreach (var tileChar in charLine)
             {
                 // Stops the row at a carriage return so maps saved with Windows line endings do
                 // not shift or overrun the row.
-                if (charTileIndex == '\r')
+                if (tileChar == '\r')
                     break;
 
                 // Tiles are looked up and given their extra material only on first use; later
@@ -71,35 +71,35 @@ public class WorldLoader : MonoBehaviour
                         tileGameObject.renderer.materials = new Material[] { tileGameObject.renderer.materials[0], materialsToUse[UnityEngine.Random.Range(0, materialsToUse.Length)] };
                 }
 
-                Tile tile1 = tiles[x, y];
+                Tile currentTile = tiles[x, y];
                 // Unlisted characters leave the tile's previous height unchanged; each digit adds
                 // 0.5, so '4' gives 2.0.
-                switch (charTileIndex)
+                switch (tileChar)
                 {
                     case '0':
                     case 'x':
-                        tile1.targetHeight = 0.0f;
+                        currentTile.targetHeight = 0.0f;
                         break;
                     case ' ':
-                        tile1.targetHeight = -10.0f;
+                        currentTile.targetHeight = -10.0f;
                         break;
                     case '1':
-                        tile1.targetHeight = 0.5f;
+                        currentTile.targetHeight = 0.5f;
                         break;
                     case '2':
-                        tile1.targetHeight = 1.0f;
+                        currentTile.targetHeight = 1.0f;
                         break;
                     case '3':
-                        tile1.targetHeight = 1.5f;
+                        currentTile.targetHeight = 1.5f;
                         break;
                     case '4':
-                        tile1.targetHeight = 2.0f;
+                        currentTile.targetHeight = 2.0f;
                         break;
                     case '5':
-                        tile1.targetHeight = 2.5f;
+                        currentTile.targetHeight = 2.5f;
                         break;
                     case '6':
-                        tile1.targetHeight = 3.0f;
+                        currentTile.targetHeight = 3.0f;
                         break;
                 }
 
