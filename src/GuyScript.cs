@@ -139,7 +139,7 @@ public class GuyScript : MonoBehaviour
 		{
 				// A normal within 45 degrees of straight up means this guy landed on the other
 				// one's head.
-				if (Vector3.Angle(contact.normal, new Vector3(0, 1, 0)) < 45) {
+				if (Vector3.Angle(contact.normal, Vector3.up) < 45) {
 						// We jumped in head.
 						velocity.y = HeadjumpBounceSpeed;
 
@@ -193,7 +193,7 @@ public class GuyScript : MonoBehaviour
 				// Some smoothing for wall collisions. Is essential when the character reaches sharp walls
 				// or other characters.
 				if (VectorPointsPrettyMuchUpwards(wallDirection)) {
-						wallDirection = new Vector3(0, 1, 0);
+						wallDirection = Vector3.up;
 				}
 
 
@@ -873,7 +873,7 @@ public class GuyScript : MonoBehaviour
 
 		private bool VectorPointsPrettyMuchUpwards(Vector3 vector)
 		{
-				return VectorsPointAtApproximatelySameDirection(vector, new Vector3(0, 1, 0));
+				return VectorsPointAtApproximatelySameDirection(vector, Vector3.up);
 		}
 
 		bool VectorsOppose(Vector3 vector1, Vector3 vector2)
