@@ -40,8 +40,15 @@ static class Game
 	{
 		WorldLoader loader = Get<WorldLoader>("WorldLoader");
 		loader.levelToLoads = new[] { new TextAsset(string.Join("\n", Enumerable.Repeat(new string('x', 20), 20))) { name = "Flat" } };
-		loader.GetType().GetMethod("NextLevel", BindingFlags.Instance | BindingFlags.NonPublic, new System.Type[0]).Invoke(loader, null);
+		NextLevel();
 		Step(100);
+	}
+
+	/// <summary>Asks the WorldLoader for a new level, as a new mode does: any level, or one whose name holds the one argument.</summary>
+	public static void NextLevel(params object[] map)
+	{
+		MethodInfo next = typeof(WorldLoader).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Single(m => m.Name == "NextLevel" && m.GetParameters().Length == map.Length);
+		next.Invoke(Get<WorldLoader>("WorldLoader"), map);
 	}
 
 	public static T Get<T>(string name) where T : Component { return GameObject.Find(name).GetComponent<T>(); }

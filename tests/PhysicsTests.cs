@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -8,6 +9,8 @@ public class PhysicsTests
 	static int Score(int owner) { return GameModeManager.Instance.Scores[owner]; }
 
 	static Vector3 Level(Vector3 v) { return new Vector3(v.x, 0, v.z); }
+
+	static List<List<int>> Teams() { return (List<List<int>>)Field(GameModeManager.Instance, "fussballTeams"); }
 
 	[Fact]
 	public void MovingFollowsTheCameraStandsOnTilesAndSlidesAlongRaisedOnes()
@@ -197,7 +200,7 @@ public class PhysicsTests
 		Mode("Fussball");
 		Step(120);
 		Assert.Equal("FB_Pitch", Program.ShownLevel());
-		var teams = (System.Collections.Generic.List<System.Collections.Generic.List<int>>)Field(GameModeManager.Instance, "fussballTeams");
+		var teams = Teams();
 		GameObject ball = GameObject.FindGameObjectsWithTag("ball").Single();
 		Assert.True((ball.transform.position - new Vector3(5, 0.75f, 5)).magnitude < 0.02f);
 		ball.transform.position = new Vector3(4.75f, 1, 0);
@@ -225,7 +228,7 @@ public class PhysicsTests
 		Start();
 		GameModeManager.Instance.Guys.RemoveAt(0);
 		Mode("Fussball");
-		var teams = (System.Collections.Generic.List<System.Collections.Generic.List<int>>)Field(GameModeManager.Instance, "fussballTeams");
+		var teams = Teams();
 		Assert.Equal(new[] { 2, 1 }, teams.Select(t => t.Count));
 	}
 

@@ -11,12 +11,11 @@ public class ShowTests
 {
 	static int[] Scores { get { return GameModeManager.Instance.Scores; } }
 
-	static AnimationState State(int owner, string name)
-	{
-		return Guy(owner).transform.Find("Model").Find("Guy").GetComponent<Animation>().Cast<AnimationState>().Single(s => s.name == name);
-	}
+	static Animation Animations(int owner) { return Guy(owner).transform.Find("Model").Find("Guy").GetComponent<Animation>(); }
 
-	static bool Playing(int owner, string name) { return Guy(owner).transform.Find("Model").Find("Guy").GetComponent<Animation>().IsPlaying(name); }
+	static AnimationState State(int owner, string name) { return Animations(owner).Cast<AnimationState>().Single(s => s.name == name); }
+
+	static bool Playing(int owner, string name) { return Animations(owner).IsPlaying(name); }
 
 	static string Heard(Action play)
 	{

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -20,12 +19,6 @@ public class StartTests
 	static string[] Map(string level)
 	{
 		return File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Levels", level + ".txt"));
-	}
-
-	static void Request(string name, params object[] map)
-	{
-		MethodInfo next = typeof(WorldLoader).GetMethods(BindingFlags.Instance | BindingFlags.NonPublic).Single(m => m.Name == "NextLevel" && m.GetParameters().Length == map.Length);
-		next.Invoke(Game.Get<WorldLoader>("WorldLoader"), map);
 	}
 
 	[Fact]
@@ -82,7 +75,7 @@ public class StartTests
 	{
 		Game.Start(5);
 		Game.Step(1);
-		Request("NOPE", "NOPE");
+		Game.NextLevel("NOPE");
 		Game.Step(1);
 		Assert.Contains(Program.ShownLevel(), new[] { "Arena", "KOH_Hill", "FB_Pitch" });
 	}
@@ -95,7 +88,7 @@ public class StartTests
 		float kept = TileAt(3, 0).targetHeight;
 		string row = "x5x?" + new string('x', 16);
 		Game.Get<WorldLoader>("WorldLoader").levelToLoads = new[] { new TextAsset(string.Join("\r\n", Enumerable.Repeat(row, 20))) { name = "CRLF" } };
-		Request("");
+		Game.NextLevel();
 		Game.Step(1);
 		Assert.Equal(2.5f, TileAt(1, 19).targetHeight);
 		Assert.Equal(kept, TileAt(3, 0).targetHeight);
